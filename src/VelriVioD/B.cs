@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Net2Base.WebSocket.Server;
+using WebSocketSharp.Server;
 using Net2Base.DAO;
 using Resources;
 
@@ -59,7 +59,7 @@ namespace Services
 			usercredentials[configuration.c()] = configuration.D(); 
 
 			// prevent anonymous user access
-			_HttpServer.AuthenticationSchemes = Net2Base.WebSocket.Net.AuthenticationSchemes.Basic;
+			_HttpServer.AuthenticationSchemes = WebSocketSharp.Net.AuthenticationSchemes.Basic;
 			_HttpServer.Realm = ResourceStrings.Text18() + _RestRealm;
 			_HttpServer.UserCredentialsFinder = authReq => GetCredentialFinder(authReq);
 
@@ -133,7 +133,7 @@ namespace Services
 		// this particular version of REST server is going to depend on basic authentication
 		// where the provided user credentials are a configured static list of username+password tuples
 		// if username exists, and password matches, then correct.
-		private Net2Base.WebSocket.Net.NetworkCredential GetCredentialFinder(System.Security.Principal.IIdentity user)
+		private WebSocketSharp.Net.NetworkCredential GetCredentialFinder(System.Security.Principal.IIdentity user)
 		{
             // this is an instance of IIdentity
             var u = user; 
@@ -143,7 +143,7 @@ namespace Services
 			{
 				var pwd = usercredentials[u.Name];
                 
-				return (new Net2Base.WebSocket.Net.NetworkCredential(u.Name, pwd, _RestRealm)); 
+				return (new WebSocketSharp.Net.NetworkCredential(u.Name, pwd, _RestRealm)); 
 			}
 			else
 			{

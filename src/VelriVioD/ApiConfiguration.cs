@@ -1,0 +1,65 @@
+using System.Security.Authentication;
+
+using Net2Base.DAO;
+
+namespace B
+{
+    // The configuration of the ServiceAPI: interface, port, certificate, protocols and its one user.
+    public class ApiConfiguration
+    {
+        private ServiceAPIInterfaceType m_interfaceType;
+        private int m_port;
+        private string m_certificateFile;
+        private string m_certificatePassword;
+        private SslProtocols m_sslProtocols;
+        private string m_user;
+        private string m_password;
+
+        public ApiConfiguration(ServiceAPIInterfaceType interfaceType, int port, string certificateFile, string certificatePassword,
+                                SslProtocols sslProtocols, string user, string password)
+        {
+            m_interfaceType = interfaceType;
+            m_port = port;
+            m_certificateFile = certificateFile;
+            m_certificatePassword = certificatePassword;
+            m_sslProtocols = sslProtocols;
+            m_user = user;
+            m_password = password;
+        }
+
+        public ServiceAPIInterfaceType A()
+        {
+            return m_interfaceType;
+        }
+
+        public int a()
+        {
+            return m_port;
+        }
+
+        public string b()
+        {
+            return m_certificateFile;
+        }
+
+        public string C()
+        {
+            return m_certificatePassword;
+        }
+
+        public SslProtocols B()
+        {
+            return m_sslProtocols;
+        }
+
+        public string c()
+        {
+            return m_user;
+        }
+
+        public string D()
+        {
+            return m_password;
+        }
+    }
+}

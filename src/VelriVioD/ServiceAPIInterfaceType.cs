@@ -1,0 +1,9 @@
+namespace Net2Base.DAO
+{
+    public enum ServiceAPIInterfaceType
+    {
+        DISABLED,
+        LOCALHOST,
+        STATIC_IP
+    }
+}
