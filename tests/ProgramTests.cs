@@ -37,13 +37,17 @@ namespace Tests
             return Process.Start(info);
         }
 
-        private static string Run(string dir, string arguments)
+        private static string Run(string licence, string arguments, out string log)
         {
+            string dir = Prepare(licence);
+
             using (Process process = Start(dir, "mono", "Program.exe " + arguments))
             {
                 string output = process.StandardOutput.ReadToEnd();
 
                 Assert.True(process.WaitForExit(60000));
+                log = Log(dir);
+                Directory.Delete(dir, true);
 
                 return output;
             }
@@ -59,7 +63,8 @@ namespace Tests
         [Fact]
         public void HelpPrintsTheFriendlyNameAndTheOptions()
         {
-            string output = Run(Prepare(""), "/?");
+            string log;
+            string output = Run("", "/?", out log);
 
             Assert.StartsWith("Net2 Service", output);
             Assert.Contains("'/install'", output);
@@ -69,15 +74,16 @@ namespace Tests
         [Fact]
         public void AnUnknownOptionIsNotSupported()
         {
-            Assert.Contains("The option '/x' is not supported", Run(Prepare(""), "/x"));
+            string log;
+
+            Assert.Contains("The option '/x' is not supported", Run("", "/x", out log));
         }
 
         [Fact]
         public void InteractiveRunWithoutLicenceStopsAtTheLicenceCheck()
         {
-            string dir = Prepare("");
-            Run(dir, "/i");
-            string log = Log(dir);
+            string log;
+            Run("", "/i", out log);
 
             Assert.Contains("Start of logic called (version", log);
             Assert.Contains("OS version:", log);
@@ -89,9 +95,8 @@ namespace Tests
         [Fact]
         public void InteractiveRunWithALicenceIsRefusedByTheLicenceServer()
         {
-            string dir = Prepare("ABCD-1234");
-            Run(dir, "/i");
-            string log = Log(dir);
+            string log;
+            Run("ABCD-1234", "/i", out log);
 
             Assert.Contains("INVALID LICENCE!", log);
             Assert.DoesNotContain("Setting up Net2 controller", log);
@@ -114,6 +119,7 @@ namespace Tests
             }
 
             string log = Log(dir);
+            Directory.Delete(dir, true);
 
             Assert.Contains("Unregistered version. The service will stop now.", log);
             Assert.Contains("End of Stop method", log);
