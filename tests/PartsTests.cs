@@ -1,7 +1,12 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Configuration.Install;
 using System.IO;
+using System.ServiceProcess;
 using System.Threading;
 
+using A;
 using a;
 using Services;
 
@@ -117,6 +122,45 @@ namespace Tests
 
             Assert.True(SpinWait.SpinUntil(() => calls >= 3, 5000));
             scheduler.CancelAll();
+        }
+    }
+
+    public class ServiceInstallerTests
+    {
+        private class TestInstaller : ServiceInstallerBase<Net2Service.Settings>
+        {
+            private bool m_allowFallback;
+
+            public TestInstaller(bool allowFallback)
+            {
+                m_allowFallback = allowFallback;
+                Context = new InstallContext();
+            }
+
+            // Mono has no service manager to list the services on.
+            protected override void AddDependentServices(List<string> depend)
+            {
+            }
+
+            protected override bool AllowLocalSystemFallback()
+            {
+                return m_allowFallback;
+            }
+
+            public ServiceAccount Account()
+            {
+                OnBeforeInstall(new Hashtable());
+                return ProcessInstaller.Account;
+            }
+        }
+
+        [Fact]
+        public void WithoutCredentialsInstallsAsLocalSystemOnlyWhenTheFallbackIsAllowed()
+        {
+            ServiceManagerBase.A("Net2Service");
+
+            Assert.Equal(ServiceAccount.LocalSystem, new TestInstaller(true).Account());
+            Assert.NotEqual(ServiceAccount.LocalSystem, new TestInstaller(false).Account());
         }
     }
 }

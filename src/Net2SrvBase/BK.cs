@@ -92,7 +92,7 @@ namespace Services
                 ProcessInstaller.Username = username; 
                 ProcessInstaller.Password = password; 
             } 
-            else if( !AllowLocalSystemFallback() )
+            else if( AllowLocalSystemFallback() )
             { 
                 Context.LogMessage(ResourceStrings.Text9());
 

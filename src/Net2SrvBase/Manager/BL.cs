@@ -168,7 +168,12 @@ namespace Services
 
         private void OnRepeatingElapsed(object sender, ElapsedEventArgs e)
         {
-            ScheduledEntry callBackInfo = _repeatingTimers[(Timer)sender];
+            ScheduledEntry callBackInfo;
+
+            lock (_lock)
+            {
+                _repeatingTimers.TryGetValue((Timer)sender, out callBackInfo);
+            }
 
             if (callBackInfo != null && callBackInfo.GetCallback() != null)
             {
@@ -182,14 +187,16 @@ namespace Services
 
             timer.Enabled = false;
 
-            if (_oneShotTimers.ContainsKey(timer))
-            {
-                ScheduledEntry callBackInfo = _oneShotTimers[timer];
+            ScheduledEntry callBackInfo;
 
-                if (callBackInfo != null && callBackInfo.GetCallback() != null)
-                {
-                    InvokeCallback(callBackInfo.GetCallback(), callBackInfo.GetState());
-                }
+            lock (_lock)
+            {
+                _oneShotTimers.TryGetValue(timer, out callBackInfo);
+            }
+
+            if (callBackInfo != null && callBackInfo.GetCallback() != null)
+            {
+                InvokeCallback(callBackInfo.GetCallback(), callBackInfo.GetState());
             }
 
             timer.Dispose();
