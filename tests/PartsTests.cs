@@ -157,7 +157,7 @@ namespace Tests
         [Fact]
         public void WithoutCredentialsInstallsAsLocalSystemOnlyWhenTheFallbackIsAllowed()
         {
-            ServiceManagerBase.A("Net2Service");
+            ServiceManagerBase.SetServiceName("Net2Service");
 
             Assert.Equal(ServiceAccount.LocalSystem, new TestInstaller(true).Account());
             Assert.NotEqual(ServiceAccount.LocalSystem, new TestInstaller(false).Account());

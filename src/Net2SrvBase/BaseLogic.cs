@@ -88,7 +88,7 @@ namespace Net2SrvBase
 
         protected virtual void MarkLogFile()
         {
-            aS.bz = m_settings.E();
+            aS.bz = m_settings.GetLogFile();
             aS.a();
         }
         
@@ -102,9 +102,9 @@ namespace Net2SrvBase
 
             try
             {
-                if( m_settings.c() != 0 )
+                if( m_settings.GetLogFlags() != 0 )
                 {
-                    logger.InfoFormat("LogFlags: 0x{0}", m_settings.c().ToString("X"));
+                    logger.InfoFormat("LogFlags: 0x{0}", m_settings.GetLogFlags().ToString("X"));
                 }
 
                 CheckOS();
@@ -195,11 +195,11 @@ namespace Net2SrvBase
         protected void StopService()
         {
             try{
-                if (WindowsServiceControl.a())
+                if (WindowsServiceControl.IsRunning())
                 {
                     logger.Info("Stoppping the service..");
 
-                    WindowsServiceControl.a(20);
+                    WindowsServiceControl.Stop(20);
                 }
             }
             catch( Exception e ) {

@@ -16,15 +16,15 @@ namespace Net2SrvBase
 
         protected static void SetService(System.Reflection.Assembly serviceAssembly, string simpleServiceName)
         {
-		    ServiceManagerBase.A(serviceAssembly);
-            ServiceManagerBase.A(simpleServiceName);
+		    ServiceManagerBase.SetServiceAssembly(serviceAssembly);
+            ServiceManagerBase.SetServiceName(simpleServiceName);
         }
 
         protected static void SetService(System.Reflection.Assembly serviceAssembly, string simpleServiceName, string friendlyServiceName)
         {
-		    ServiceManagerBase.A(serviceAssembly);
-            ServiceManagerBase.A(simpleServiceName);
-            ServiceManagerBase.a(friendlyServiceName);
+		    ServiceManagerBase.SetServiceAssembly(serviceAssembly);
+            ServiceManagerBase.SetServiceName(simpleServiceName);
+            ServiceManagerBase.SetFriendlyName(friendlyServiceName);
         }
 
         protected static string GetExtensionArgument(string argumentName, string[] args)
@@ -62,10 +62,10 @@ namespace Net2SrvBase
 
         protected static void SetService(System.Reflection.Assembly serviceAssembly, string simpleServiceName, string friendlyServiceName, string description)
         {
-		    ServiceManagerBase.A(serviceAssembly);
-            ServiceManagerBase.A(simpleServiceName);
-            ServiceManagerBase.a(friendlyServiceName);
-            ServiceManagerBase.B(description);
+		    ServiceManagerBase.SetServiceAssembly(serviceAssembly);
+            ServiceManagerBase.SetServiceName(simpleServiceName);
+            ServiceManagerBase.SetFriendlyName(friendlyServiceName);
+            ServiceManagerBase.SetDescription(description);
         }
 
         protected static void SetLogic(BaseLogic<T> logic)
@@ -87,7 +87,7 @@ namespace Net2SrvBase
                 {
                     if (args[0] == "/?")
                     {
-                        System.Console.WriteLine(ServiceManagerBase.B());
+                        System.Console.WriteLine(ServiceManagerBase.GetFriendlyName());
                         System.Console.WriteLine("  To run interactively, use the '/i' option.");
                         System.Console.WriteLine("  To install as a service, use the '/install' option.");
                         System.Console.WriteLine("  To uninstall the service, use the '/uninstall' option.");
@@ -126,7 +126,7 @@ namespace Net2SrvBase
                     {
                         System.Console.WriteLine("Installing as a service...");
 
-                        if (WindowsServiceControl.A())
+                        if (WindowsServiceControl.IsInstalled())
                         {
                             System.Console.WriteLine("The service is already installed!");
                         }
@@ -134,7 +134,7 @@ namespace Net2SrvBase
                         {
                             try
                             {
-                                WindowsServiceControl.B();
+                                WindowsServiceControl.Install();
                             }
                             catch (Exception e)
                             {
@@ -146,7 +146,7 @@ namespace Net2SrvBase
                     {
                         System.Console.WriteLine("Uninstalling the service...");
 
-                        if (!WindowsServiceControl.A())
+                        if (!WindowsServiceControl.IsInstalled())
                         {
                             System.Console.WriteLine("The service is not installed!");
                         }
@@ -154,7 +154,7 @@ namespace Net2SrvBase
                         {
                             try
                             {
-                                WindowsServiceControl.b();
+                                WindowsServiceControl.Uninstall();
                             }
                             catch (Exception e)
                             {
@@ -166,11 +166,11 @@ namespace Net2SrvBase
                     {
                         System.Console.WriteLine("Starting service...");
 
-                        if (!WindowsServiceControl.A())
+                        if (!WindowsServiceControl.IsInstalled())
                         {
                             System.Console.WriteLine("The service is not installed (yet)!");
                         }
-                        else if (WindowsServiceControl.a())
+                        else if (WindowsServiceControl.IsRunning())
                         {
                             System.Console.WriteLine("The service is already running!");
                         }
@@ -178,7 +178,7 @@ namespace Net2SrvBase
                         {
                             try
                             {
-                                WindowsServiceControl.A(10);
+                                WindowsServiceControl.Start(10);
                             }
                             catch (Exception e)
                             {
@@ -190,11 +190,11 @@ namespace Net2SrvBase
                     {
                         System.Console.WriteLine("Stopping service...");
 
-                        if (!WindowsServiceControl.A())
+                        if (!WindowsServiceControl.IsInstalled())
                         {
                             System.Console.WriteLine("The service is not installed (yet)!");
                         }
-                        else if (!WindowsServiceControl.a())
+                        else if (!WindowsServiceControl.IsRunning())
                         {
                             System.Console.WriteLine("The service not running!");
                         }
@@ -202,7 +202,7 @@ namespace Net2SrvBase
                         {
                             try
                             {
-                                WindowsServiceControl.a(20);
+                                WindowsServiceControl.Stop(20);
                             }
                             catch (Exception e)
                             {
@@ -216,11 +216,11 @@ namespace Net2SrvBase
 
                         string status;
 
-                        if (!WindowsServiceControl.A())
+                        if (!WindowsServiceControl.IsInstalled())
                         {
                             status = "not installed";
                         }
-                        else if (!WindowsServiceControl.a())
+                        else if (!WindowsServiceControl.IsRunning())
                         {
                             status = "stopped";
                         }

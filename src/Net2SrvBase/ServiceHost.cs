@@ -20,19 +20,19 @@ namespace Services
 
         public ServiceHost()
         {
-            ServiceName = ServiceManagerBase.a();
+            ServiceName = ServiceManagerBase.GetServiceName();
         }
 
         public static string GetDisplayName()
         {
             return string.Format(ResourceStrings.Text11(), 
-                                    ServiceManagerBase.a(), 
+                                    ServiceManagerBase.GetServiceName(), 
                                     System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
         }
 
         public static bool HasValidConfiguration()
         {
-            return (ServiceManagerBase.a() != null && ServiceManagerBase.a().Length > 0) && (ServiceManagerBase.B() != null && ServiceManagerBase.B().Length > 0) && ServiceManagerBase.A() != null;
+            return (ServiceManagerBase.GetServiceName() != null && ServiceManagerBase.GetServiceName().Length > 0) && (ServiceManagerBase.GetFriendlyName() != null && ServiceManagerBase.GetFriendlyName().Length > 0) && ServiceManagerBase.GetServiceAssembly() != null;
         }
 
         protected override void Dispose(bool disposing)

@@ -25,9 +25,9 @@ namespace Services
             ProcessInstaller = new ServiceProcessInstaller();
             ServiceSetup = new ServiceInstaller();
 
-            ServiceSetup.ServiceName = ServiceManagerBase.a();
-            ServiceSetup.DisplayName = ServiceManagerBase.B();
-            ServiceSetup.Description = ServiceManagerBase.b();
+            ServiceSetup.ServiceName = ServiceManagerBase.GetServiceName();
+            ServiceSetup.DisplayName = ServiceManagerBase.GetFriendlyName();
+            ServiceSetup.Description = ServiceManagerBase.GetDescription();
 
             List<string> depend = new List<string>();
 

@@ -13,45 +13,45 @@ namespace A
 
         public ServiceManagerBase()
         {
-            ServiceName = a();
+            ServiceName = GetServiceName();
         }
 
-        public static void A(Assembly serviceAssembly)
+        public static void SetServiceAssembly(Assembly serviceAssembly)
         {
             s_assembly = serviceAssembly;
         }
 
-        public static void A(string simpleServiceName)
+        public static void SetServiceName(string simpleServiceName)
         {
             s_simpleName = simpleServiceName;
         }
 
-        public static void a(string friendlyServiceName)
+        public static void SetFriendlyName(string friendlyServiceName)
         {
             s_friendlyName = friendlyServiceName;
         }
 
-        public static void B(string description)
+        public static void SetDescription(string description)
         {
             s_description = description;
         }
 
-        public static Assembly A()
+        public static Assembly GetServiceAssembly()
         {
             return s_assembly;
         }
 
-        public static string a()
+        public static string GetServiceName()
         {
             return s_simpleName;
         }
 
-        public static string B()
+        public static string GetFriendlyName()
         {
             return s_friendlyName ?? s_simpleName;
         }
 
-        public static string b()
+        public static string GetDescription()
         {
             return s_description;
         }

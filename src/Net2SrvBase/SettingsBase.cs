@@ -21,14 +21,12 @@ namespace A
             m_logFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, m_appSettings["LogFile"] ?? "Program.log");
         }
 
-        // Log flags
-        public int c()
+        public int GetLogFlags()
         {
             return m_logFlags;
         }
 
-        // Log file path
-        public string E()
+        public string GetLogFile()
         {
             return m_logFile;
         }

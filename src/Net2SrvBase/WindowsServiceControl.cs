@@ -11,12 +11,11 @@ namespace A
     {
         private readonly static ILog logger = LogManager.GetLogger("WindowsServiceControl");
 
-        // Installed
-        public static bool A()
+        public static bool IsInstalled()
         {
             foreach (var s in ServiceController.GetServices())
             {
-                if (s.ServiceName == ServiceManagerBase.a())
+                if (s.ServiceName == ServiceManagerBase.GetServiceName())
                 {
                     return true;
                 }
@@ -25,31 +24,28 @@ namespace A
             return false;
         }
 
-        // Running
-        public static bool a()
+        public static bool IsRunning()
         {
-            using (ServiceController controller = new ServiceController(ServiceManagerBase.a()))
+            using (ServiceController controller = new ServiceController(ServiceManagerBase.GetServiceName()))
             {
                 return controller.Status == ServiceControllerStatus.Running;
             }
         }
 
-        // Install
-        public static void B()
+        public static void Install()
         {
-            ManagedInstallerClass.InstallHelper(new string[] { ServiceManagerBase.A().Location });
+            ManagedInstallerClass.InstallHelper(new string[] { ServiceManagerBase.GetServiceAssembly().Location });
         }
 
-        // Uninstall
-        public static void b()
+        public static void Uninstall()
         {
-            ManagedInstallerClass.InstallHelper(new string[] { "/u", ServiceManagerBase.A().Location });
+            ManagedInstallerClass.InstallHelper(new string[] { "/u", ServiceManagerBase.GetServiceAssembly().Location });
         }
 
-        // Start, waiting for it to run
-        public static void A(int seconds)
+        // Waits for it to run
+        public static void Start(int seconds)
         {
-            using (ServiceController controller = new ServiceController(ServiceManagerBase.a()))
+            using (ServiceController controller = new ServiceController(ServiceManagerBase.GetServiceName()))
             {
                 controller.Start();
                 controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(seconds));
@@ -58,10 +54,10 @@ namespace A
             logger.Info("Service started");
         }
 
-        // Stop, waiting for it to stop
-        public static void a(int seconds)
+        // Waits for it to stop
+        public static void Stop(int seconds)
         {
-            using (ServiceController controller = new ServiceController(ServiceManagerBase.a()))
+            using (ServiceController controller = new ServiceController(ServiceManagerBase.GetServiceName()))
             {
                 controller.Stop();
                 controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(seconds));
