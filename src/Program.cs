@@ -56,7 +56,7 @@ namespace Net2Service
 
             m_webApiHost = new WebApiHost(configuration);
 
-            if (configuration.A() != ServiceAPIInterfaceType.DISABLED)
+            if (configuration.GetInterfaceType() != ServiceAPIInterfaceType.DISABLED)
             {
                 m_webApiHost.Start();
             }

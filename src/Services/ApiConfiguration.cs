@@ -27,37 +27,37 @@ namespace B
             m_password = password;
         }
 
-        public ServiceAPIInterfaceType A()
+        public ServiceAPIInterfaceType GetInterfaceType()
         {
             return m_interfaceType;
         }
 
-        public int a()
+        public int GetPort()
         {
             return m_port;
         }
 
-        public string b()
+        public string GetCertificateFile()
         {
             return m_certificateFile;
         }
 
-        public string C()
+        public string GetCertificatePassword()
         {
             return m_certificatePassword;
         }
 
-        public SslProtocols B()
+        public SslProtocols GetSslProtocols()
         {
             return m_sslProtocols;
         }
 
-        public string c()
+        public string GetUser()
         {
             return m_user;
         }
 
-        public string D()
+        public string GetPassword()
         {
             return m_password;
         }

@@ -9,7 +9,7 @@ namespace B
         private readonly static ILog logger = LogManager.GetLogger("CertificateLoader");
 
         // The certificate in a .pfx file, with its private key
-        public static X509Certificate2 A(string fileName, string password)
+        public static X509Certificate2 Load(string fileName, string password)
         {
             X509Certificate2 certificate = new X509Certificate2(fileName, password, X509KeyStorageFlags.Exportable);
 

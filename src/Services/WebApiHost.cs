@@ -27,10 +27,10 @@ namespace Services
 			// create webserver and bind it to the IP Address and port specified
 			System.Net.IPAddress ipAddress;
 
-			if (configuration.A() == ServiceAPIInterfaceType.STATIC_IP) {
+			if (configuration.GetInterfaceType() == ServiceAPIInterfaceType.STATIC_IP) {
 				ipAddress = System.Net.IPAddress.Parse(ResourceStrings.Text14());
 			}
-			else if (configuration.A() == ServiceAPIInterfaceType.LOCALHOST) {
+			else if (configuration.GetInterfaceType() == ServiceAPIInterfaceType.LOCALHOST) {
 				ipAddress = System.Net.IPAddress.Loopback;
 			}
 			else {
@@ -39,9 +39,9 @@ namespace Services
 				return;
 			}
 
-			_HttpServer = new HttpServer(ipAddress, configuration.a(), true);
+			_HttpServer = new HttpServer(ipAddress, configuration.GetPort(), true);
 
-			string certificationFileName = configuration.b();
+			string certificationFileName = configuration.GetCertificateFile();
 
 			if (String.IsNullOrWhiteSpace(System.IO.Path.GetDirectoryName(certificationFileName))) {
 				certificationFileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, certificationFileName);
@@ -51,12 +51,12 @@ namespace Services
 				throw new Exception(ResourceStrings.Text16() + certificationFileName + ResourceStrings.Text17());
 			}
 
-			_HttpServer.SslConfiguration.ServerCertificate = B.CertificateLoader.A(certificationFileName, configuration.C());
-			_HttpServer.SslConfiguration.EnabledSslProtocols = configuration.B();
+			_HttpServer.SslConfiguration.ServerCertificate = B.CertificateLoader.Load(certificationFileName, configuration.GetCertificatePassword());
+			_HttpServer.SslConfiguration.EnabledSslProtocols = configuration.GetSslProtocols();
 
 			// one configured user that allows remote access to the rest server
 			usercredentials = new Dictionary<string, string>();
-			usercredentials[configuration.c()] = configuration.D(); 
+			usercredentials[configuration.GetUser()] = configuration.GetPassword(); 
 
 			// prevent anonymous user access
 			_HttpServer.AuthenticationSchemes = WebSocketSharp.Net.AuthenticationSchemes.Basic;
