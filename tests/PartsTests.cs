@@ -22,8 +22,8 @@ namespace Tests
         {
             using (Net2Controller controller = new Net2Controller())
             {
-                Assert.True(controller.I());
-                Assert.NotEmpty(controller.B());
+                Assert.True(controller.SignUp());
+                Assert.NotEmpty(controller.GetServerVersion());
             }
 
             // The same settings with a wrong password, in a domain of their own.
@@ -44,7 +44,7 @@ namespace Tests
         {
             using (Net2Controller controller = new Net2Controller())
             {
-                AppDomain.CurrentDomain.SetData("signedUp", controller.I());
+                AppDomain.CurrentDomain.SetData("signedUp", controller.SignUp());
             }
         }
     }
@@ -60,8 +60,8 @@ namespace Tests
             File.WriteAllText(fresh, "fresh");
             File.SetLastWriteTime(old, DateTime.Now.AddDays(-2));
 
-            TempFileCleaner.A().a();
-            TempFileCleaner.A().B();
+            TempFileCleaner.Instance().Start();
+            TempFileCleaner.Instance().Stop();
 
             Assert.False(File.Exists(old));
             Assert.True(File.Exists(fresh));

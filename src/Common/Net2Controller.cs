@@ -25,8 +25,7 @@ namespace a
             m_client = new Net2Client(m_server);
         }
 
-        // Sign up
-        public bool I()
+        public bool SignUp()
         {
             if (m_client.SignUp(m_operatorId, m_operatorPassword))
             {
@@ -40,20 +39,18 @@ namespace a
             return false;
         }
 
-        // Client version
-        public string q()
+        public string GetClientVersion()
         {
             return m_client.ClientVersion();
         }
 
-        // Server version
-        public string B()
+        public string GetServerVersion()
         {
             return m_client.ServerVersion();
         }
 
         // Version of the SDK assembly loaded
-        public static string Q()
+        public static string GetSdkVersion()
         {
             return typeof(Net2Client).Assembly.GetName().Version.ToString();
         }

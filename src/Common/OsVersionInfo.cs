@@ -7,7 +7,7 @@ namespace a
         private OperatingSystem m_os = Environment.OSVersion;
 
         // The Windows release name, else the version text
-        public string A()
+        public string GetReleaseName()
         {
             Version v = m_os.Version;
 
@@ -39,7 +39,7 @@ namespace a
             return m_os.VersionString;
         }
 
-        public static string b()
+        public static string GetArchitecture()
         {
             return Environment.Is64BitOperatingSystem ? "64-bit" : "32-bit";
         }

@@ -14,19 +14,19 @@ namespace a
 
         private Timer m_timer;
 
-        public static TempFileCleaner A()
+        public static TempFileCleaner Instance()
         {
             return s_instance;
         }
 
-        public void a()
+        public void Start()
         {
             Clean(null);
 
             m_timer = new Timer(Clean, null, TimeSpan.FromHours(1), TimeSpan.FromHours(1));
         }
 
-        public void B()
+        public void Stop()
         {
             if (m_timer != null)
             {

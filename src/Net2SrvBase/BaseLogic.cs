@@ -41,9 +41,9 @@ namespace Net2SrvBase
         protected void CheckOS()
         {
             OsVersionInfo os = new OsVersionInfo();
-			logger.Info(string.Format("OS version: {0} ({1})", os.ToString(), OsVersionInfo.b()));
+			logger.Info(string.Format("OS version: {0} ({1})", os.ToString(), OsVersionInfo.GetArchitecture()));
 
-            string value = os.A();
+            string value = os.GetReleaseName();
 
 			if (value != "7/2008R2" 
 				&& value != "8/2012"
@@ -88,8 +88,8 @@ namespace Net2SrvBase
 
         protected virtual void MarkLogFile()
         {
-            aS.bz = m_settings.GetLogFile();
-            aS.a();
+            LogConfigurator.LogFile = m_settings.GetLogFile();
+            LogConfigurator.Configure();
         }
         
         public bool Start()
@@ -116,11 +116,11 @@ namespace Net2SrvBase
 
                     m_net2XS = new Net2Controller();
 
-                    if( m_net2XS.I() == true )
+                    if( m_net2XS.SignUp() == true )
                     {
-                        logger.InfoFormat("Net2 Client version: {0}", m_net2XS.q());
-                        logger.InfoFormat("Net2 Server version: {0}", m_net2XS.B());
-                        logger.InfoFormat("SDK version loaded: {0}.", Net2Controller.Q() );
+                        logger.InfoFormat("Net2 Client version: {0}", m_net2XS.GetClientVersion());
+                        logger.InfoFormat("Net2 Server version: {0}", m_net2XS.GetServerVersion());
+                        logger.InfoFormat("SDK version loaded: {0}.", Net2Controller.GetSdkVersion() );
                     }
                     else
                     {
@@ -128,8 +128,8 @@ namespace Net2SrvBase
                     }
                 }
 
-                m_tempCleaner = TempFileCleaner.A();
-                m_tempCleaner.a();
+                m_tempCleaner = TempFileCleaner.Instance();
+                m_tempCleaner.Start();
 
                 m_scheduler = new Services.TimerScheduler();
               
@@ -164,7 +164,7 @@ namespace Net2SrvBase
 
             if (m_tempCleaner != null){
 
-                m_tempCleaner.B();
+                m_tempCleaner.Stop();
             }
 
             if (m_scheduler != null)

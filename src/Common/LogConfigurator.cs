@@ -8,13 +8,13 @@ using log4net.Repository.Hierarchy;
 namespace a
 {
     // Sends every log4net logger to the log file.
-    public static class aS
+    public static class LogConfigurator
     {
-        public static string bz;
+        public static string LogFile;
 
-        public static void a()
+        public static void Configure()
         {
-            string folder = Path.GetDirectoryName(bz);
+            string folder = Path.GetDirectoryName(LogFile);
 
             if (!string.IsNullOrEmpty(folder))
             {
@@ -25,7 +25,7 @@ namespace a
             layout.ActivateOptions();
 
             FileAppender appender = new FileAppender();
-            appender.File = bz;
+            appender.File = LogFile;
             appender.AppendToFile = true;
             appender.Layout = layout;
             appender.ActivateOptions();
