@@ -76,9 +76,7 @@ namespace Net2SrvBase
         public static void HandleMain(string[] args)
         {
             if( ServiceHost<T>.HasValidConfiguration() == false ) {
-                Exception e = new Exception("Programmer error setting service arguments");
-
-                throw e;
+                throw new Exception("Programmer error setting service arguments");
             }
             
             if( args.Length > 0 )

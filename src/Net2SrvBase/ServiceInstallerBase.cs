@@ -69,7 +69,7 @@ namespace Services
             string value = ResourceStrings.Text5();
 
             try {
-                value = this.Context.Parameters[name].ToString().Trim();
+                value = this.Context.Parameters[name].Trim();
             }
             catch { 
             }

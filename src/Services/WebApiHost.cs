@@ -135,15 +135,12 @@ namespace Services
 		// if username exists, and password matches, then correct.
 		private WebSocketSharp.Net.NetworkCredential GetCredentialFinder(System.Security.Principal.IIdentity user)
 		{
-            // this is an instance of IIdentity
-            var u = user; 
-
-			logger.DebugFormat(ResourceStrings.Text29(), u.Name);
-			if (usercredentials.ContainsKey(u.Name))
+			logger.DebugFormat(ResourceStrings.Text29(), user.Name);
+			if (usercredentials.ContainsKey(user.Name))
 			{
-				var pwd = usercredentials[u.Name];
+				var pwd = usercredentials[user.Name];
                 
-				return (new WebSocketSharp.Net.NetworkCredential(u.Name, pwd, _RestRealm)); 
+				return (new WebSocketSharp.Net.NetworkCredential(user.Name, pwd, _RestRealm)); 
 			}
 			else
 			{
